@@ -37,7 +37,8 @@ namespace MyLinksActiveX {
 			RegistryKey rk = Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
 			rk.DeleteSubKey("Control", false);
 			RegistryKey inprocServer32 = rk.OpenSubKey("InprocServer32",true);
-			rk.DeleteSubKey("CodeBase", false);
+			inprocServer32.DeleteValue("CodeBase", false);
+			inprocServer32.Close();
 			rk.Close();
 		}
 
