@@ -37,6 +37,8 @@ namespace MyLinksActiveX {
 			
 			if (lStartMaximised) {
     			pProcessInfo.WindowStyle=ProcessWindowStyle.Maximized;
+	    	} else {
+    			pProcessInfo.WindowStyle=ProcessWindowStyle.Normal;
 	    	}
 
 			myProcess = Process.Start(pProcessInfo);

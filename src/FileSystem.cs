@@ -219,6 +219,9 @@ namespace MyLinksActiveX {
 			String[] sArray;
         
 			sArray=sFilePath.Split(".".ToCharArray());
+			if (sArray.Length == 1) {
+				return sFilePath;
+			}
 			sFileParts="";
 			for (int nCount=0;nCount < sArray.Length-1;nCount++) {
 				sFileParts=appendDelimitedList(sFileParts,sArray[nCount],".");
