@@ -30,7 +30,6 @@ namespace MyLinksActiveX {
 
 		public bool doExecute(String sFile, String sArguments, bool lStartMaximised) {
 		    Process myProcess;
-		    Process myCurrentProcess=Process.GetCurrentProcess();
 		
 			pProcessInfo.FileName = sFile;
 			pProcessInfo.Arguments = sArguments;
